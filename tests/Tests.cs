@@ -1,6 +1,8 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
 using System.Threading;
 using Xunit;
 
@@ -30,5 +32,50 @@ public class Tests
             Assert.False(program.HasExited);
         }
         finally { program.Kill(); }
+    }
+
+    // Default.aspx as the FastCGI host serves it, requested once for all the web tests.
+    static readonly Lazy<string> Page = new Lazy<string>(() =>
+    {
+        var listener = new TcpListener(IPAddress.Loopback, 0);
+        listener.Start();
+        string port = ((IPEndPoint)listener.LocalEndpoint).Port.ToString();
+        listener.Stop();
+        string example = Path.GetFullPath(AppDomain.CurrentDomain.BaseDirectory + "/../../../../example");
+        var server = Start("fastcgi-mono-server4", "/applications=/:" + example + " /socket=tcp:127.0.0.1:" + port);
+        try
+        {
+            for (int i = 0; ; i++)
+            {
+                var request = Start("cgi-fcgi", "-bind -connect 127.0.0.1:" + port, "REQUEST_METHOD", "GET",
+                    "SCRIPT_NAME", "/Default.aspx", "SCRIPT_FILENAME", example + "/Default.aspx");
+                string output = request.StandardOutput.ReadToEnd();
+                if (output.Contains("200 OK") || i == 60)
+                    return output;
+                Thread.Sleep(500);
+            }
+        }
+        finally { server.Kill(); }
+    });
+
+    [Fact]
+    public void AlertBoxRendersEncodedAlertOnlyWithText()
+    {
+        string alert = "<script language=javascript>var alertIf = 0;if(!alertIf) { alert('It\\u0027s here');alertIf = 1;}</script>";
+        Assert.Contains(alert, Page.Value);
+        Assert.Equal(Page.Value.IndexOf("alertIf = 0"), Page.Value.LastIndexOf("alertIf = 0"));
+        Assert.DoesNotContain("<span", Page.Value);
+    }
+
+    [Fact]
+    public void MsgBoxQueuesEncodedAlert()
+    {
+        Assert.Contains("<script language='javascript'>\nalert('Say \\\"hi\\\"')\n</script>", Page.Value);
+    }
+
+    [Fact]
+    public void JavaScriptQueuesScriptAsItStands()
+    {
+        Assert.Contains("<script language='javascript'>\ndocument.title = 'Shown';\n</script>", Page.Value);
     }
 }
