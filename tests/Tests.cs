@@ -3,7 +3,10 @@ using System.Diagnostics;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using System.Threading;
+using System.Threading.Tasks;
+using System.Web.UI;
 using Xunit;
 
 public class Tests
@@ -71,6 +74,20 @@ public class Tests
     public void MsgBoxQueuesEncodedAlert()
     {
         Assert.Contains("<script language='javascript'>\nalert('Say \\\"hi\\\"')\n</script>", Page.Value);
+    }
+
+    [Fact]
+    public void MsgBoxKeepsPagesApartAcrossThreads()
+    {
+        var pages = Array.ConvertAll(new int[100000], i => new System.Web.UI.Page());
+        Parallel.For(0, pages.Length, i => MessageBox.Show.MsgBox(pages[i], i.ToString()));
+        var write = typeof(ClientScriptManager).GetMethod("WriteStartupScriptBlocks", BindingFlags.NonPublic | BindingFlags.Instance);
+        for (int i = 0; i < pages.Length; i++)
+        {
+            var text = new StringWriter();
+            write.Invoke(pages[i].ClientScript, new object[] { new HtmlTextWriter(text) });
+            Assert.Contains("('" + i + "')", text.ToString());
+        }
     }
 
     [Fact]

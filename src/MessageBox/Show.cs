@@ -1,3 +1,5 @@
+using System.Runtime.CompilerServices;
+
 namespace MessageBox
 {
 
@@ -23,6 +25,7 @@ namespace MessageBox
             scriptKEYValue = 0;
         }
 
+        [MethodImpl(MethodImplOptions.Synchronized)]
         public static void MsgBox(System.Web.UI.Page self, string msg)
         {
             // Each call needs a new key, because RegisterStartupScript ignores a second script
@@ -35,6 +38,7 @@ namespace MessageBox
             self.ClientScript.RegisterStartupScript(self.GetType(), scriptKEY, scriptBODY);
         }//MsgBox End
 
+        [MethodImpl(MethodImplOptions.Synchronized)]
         public static void JavaScript(System.Web.UI.Page self, string Jscript)
         {
             scriptKEYValue++;
